@@ -77,9 +77,7 @@ namespace Model
 
 		public void update(JSONNode data)
 		{
-			// ToString on a JSON node can keep the JSON quoting, unlike the string casts used
-			// elsewhere in this class.
-			_petId = data["petId"].ToString();
+			_petId = (string)data["petId"];
 
 			// Emotions are only taken from server data once onboarding has been seen.
 			if (User.Instance.hasSeenOnboarding)

@@ -1,9 +1,8 @@
 using System;
 
 namespace Utils {
-	public class StringUtils{
-		public StringUtils(){}
-		public static String Capitalize(String input){
+	public static class StringUtils{
+		public static String Capitalize(this String input){
 			// Null or empty input throws; only the first character changes.
 			if(String.IsNullOrEmpty(input))
 				throw new ArgumentException("Cannot capitalize string: "+input);

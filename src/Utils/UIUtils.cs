@@ -1,4 +1,6 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace Utils{
 	/// <summary>
@@ -9,7 +11,11 @@ namespace Utils{
 
 
 		public static void giveFocus(GameObject focus){
-
+			EventSystem.current.SetSelectedGameObject(focus);
+			InputField field = focus.GetComponentInChildren<InputField>();
+			if (field != null) {
+				field.ActivateInputField();
+			}
 		}
 	}
 }

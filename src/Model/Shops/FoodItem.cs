@@ -1,9 +1,7 @@
 using UnityEngine;
 using UI.PCC.Food;
 using SimpleJSON;
-using UI.JuicyButton;
 using Model;
-using UI.PCC.Petwalk;
 using UI.PCC.Shop;
 using Utils.Sprites;
 using IAP;

@@ -522,9 +522,9 @@ namespace UI.PetwalkUI
 			// Get the audio source.
 			AudioSource audio = music.GetComponent<AudioSource>();
 		
-			// Only the Petwalk show type gets camera flashes; other types just change the music
+			// Only the normal show gets camera flashes; the incredible show just changes the music
 			// and background.
-			if (Petwalk.Instance.showType == Model.ShowType.Petwalk)
+			if (Petwalk.Instance.showType == Model.ItemType.Normal)
 			{
 				// Background.
 				audio.clip = Resources.Load<AudioClip>("Audio/petwalk_theme");

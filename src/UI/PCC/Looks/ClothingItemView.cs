@@ -3,7 +3,6 @@ using Model;
 using Model.Shops;
 using Utils.Sprites;
 using UI.PCC.Shop;
-using Utils.Prefabs;
 using UI.PetSelect;
 
 namespace UI.PCC.Looks {

@@ -3,7 +3,6 @@ using Model;
 using Model.Shops;
 using System.Collections.Generic;
 using UI.PCC.Shop;
-using Utils.Prefabs;
 
 namespace UI.PCC.Looks {
 	/// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Model;
 using Model.Shops;
 using UI.PCC.Shop;
-using Utils.Prefabs;
 
 namespace UI.PCC.Looks {
 	/// <summary>

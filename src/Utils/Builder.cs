@@ -1,0 +1,5 @@
+namespace Utils {
+	public static class Builder {
+		public const string versionString = "Version 1.0.0";
+	}
+}
