@@ -29,8 +29,12 @@ namespace Tests {
 		[Fact]
 		public void reachableFollowsTheServer() {
 			using (new Game(false)) {
-				API.Instance.up();
-				Engine.Wait(1f);
+				Servers first = new Servers();
+				Engine.Wait(3f);
+				Assert.True(API.Instance.reachable);
+
+				first.Dispose();
+				Engine.Wait(3f);
 				Assert.False(API.Instance.reachable);
 				Game.play(runner => API.Instance.show());
 				Assert.Equal(0, API.Instance.status);
@@ -40,8 +44,6 @@ namespace Tests {
 					Engine.Wait(3f);
 					Assert.True(API.Instance.reachable);
 				}
-				Engine.Wait(3f);
-				Assert.False(API.Instance.reachable);
 			}
 		}
 	}

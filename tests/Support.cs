@@ -3,6 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Text;
 using Host;
+using Network;
 using Server;
 using UnityEngine;
 using Xunit;
@@ -19,6 +20,7 @@ namespace Tests {
 		public Game(bool start = true) {
 			Engine.prefsPath = _prefs;
 			Engine.Reset();
+			Servers.pointApi();
 			if (start) {
 				Player.start();
 			}
@@ -38,6 +40,7 @@ namespace Tests {
 		public string restart() {
 			Engine.Quit();
 			Engine.Reset();
+			Servers.pointApi();
 			return Player.start();
 		}
 
@@ -65,21 +68,34 @@ namespace Tests {
 	}
 
 	/// <summary>
-	/// The game server's stand-in on the port the game's setting names, with its own settings file.
+	/// The game server's stand-in on a free port of this machine, with its settings file; the game's API is pointed at
+	/// it for as long as it runs.
 	/// </summary>
 	public sealed class Servers : IDisposable {
+		private static string _address;
+
 		public readonly GameServer server;
 
 		public Servers(int showSeconds = 120, int breakSeconds = 30) {
 			ServerSettings settings = ServerSettings.Load(Path.Combine(AppContext.BaseDirectory, "settings.json"));
+			settings.port = 0;
 			settings.showSeconds = showSeconds;
 			settings.breakSeconds = breakSeconds;
 			server = new GameServer(settings);
 			server.Start();
+			_address = server.address;
+			pointApi();
+		}
+
+		public static void pointApi() {
+			if (_address != null) {
+				API.Instance.address = _address;
+			}
 		}
 
 		public void Dispose() {
 			server.Dispose();
+			_address = null;
 		}
 	}
 }
