@@ -87,10 +87,11 @@ namespace Tests {
 			pointApi();
 		}
 
+		/// <summary>
+		/// With no server running the API points at a port where nothing answers.
+		/// </summary>
 		public static void pointApi() {
-			if (_address != null) {
-				API.Instance.address = _address;
-			}
+			API.Instance.address = _address ?? "http://127.0.0.1:1/";
 		}
 
 		public void Dispose() {

@@ -206,7 +206,8 @@ namespace Host {
 			List<string> parts = new List<string>();
 			Button button = go.GetComponent<Button>();
 			if (button != null) {
-				parts.Add("[" + (button.interactable ? "button" : "button, can't be pressed") + "]");
+				Text label = go.GetComponentInChildren<Text>();
+				parts.Add("[" + (button.interactable ? "button" : "button, can't be pressed") + "]" + (label != null && label.text != go.name ? " \"" + label.text + "\"" : ""));
 			}
 			Text text = go.GetComponent<Text>();
 			if (text != null && !string.IsNullOrEmpty(text.text) && (go.transform.parent == null || go.transform.parent.GetComponent<Button>() == null)) {

@@ -119,14 +119,13 @@ namespace IAP {
                     // The local balance is reduced only after the server confirms the send.
                     StoreInventory.TakeItem(StoreInfo.Currencies[0].ItemId, _kippsToSend);
                 }
+                hideIAP();
             }
             else
             {
                 error.SetActive(true);
                 error.GetComponentInChildren<Text>().text = SEND_KIPPS_ERROR;
             }
-
-            hideIAP();
         }
 
         public void kippSliderChanged()

@@ -234,12 +234,15 @@ namespace Model {
 
 		/// <summary>
 		/// Signs the account in on this device and loads its pets from the server; every owned pet then takes the time away.
-		/// Reads the premium flag from the login answer, so it runs straight after API.login.
+		/// Reads the premium flag and the avatar name from the login answer, so it runs straight after API.login.
 		/// </summary>
 		public IEnumerator login(string username, string avatarId, string token) {
 			_setString(AVATAR_ID, avatarId);
 			this.token = token;
 			PlayerPrefs.SetInt(PREMIUM, API.Instance.response["premium"].AsBool ? 1 : 0);
+			if (API.Instance.response["avatarName"] != null) {
+				_setString(AVATAR_NAME, API.Instance.response["avatarName"].ToString());
+			}
 
 			yield return StartCoroutine(API.Instance.pets(avatarId, token));
 

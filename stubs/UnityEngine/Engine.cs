@@ -586,7 +586,11 @@ namespace UnityEngine {
 			bool any = false;
 			foreach (Component c in go._components.ToArray()) {
 				if (c is T handler && receives(c)) {
-					send(handler);
+					try {
+						send(handler);
+					} catch (Exception e) {
+						Debug.LogException(e);
+					}
 					any = true;
 				}
 			}

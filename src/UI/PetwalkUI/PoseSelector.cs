@@ -42,7 +42,7 @@ namespace UI.PetwalkUI
 			// Each shop item in the moves list is cast to MovesItem, so every entry must be one.
 			foreach (MovesItem shopItem in poses)
 			{
-				_poses.Add(new Pose(shopItem));
+				if (shopItem.hasPurchased) _poses.Add(new Pose(shopItem));
 			}
 		
 			// Throw an error if there are no poses.
