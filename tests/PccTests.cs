@@ -38,7 +38,7 @@ namespace Tests {
 		}
 
 		[Fact]
-		public void theBarsMoodFaceAndDirtFollowThePetAndDecayWhileAway() {
+		public void theBarsMoodFaceAndDirtFollowThePetAndStayOnARestartStraightAway() {
 			using (Game game = _pcc()) {
 				string shown = game.run("wait 1", "show");
 				Assert.Contains("Happiness [bar 0.30]", shown);
@@ -50,8 +50,10 @@ namespace Tests {
 				Assert.NotNull(Player.find("Dirt"));
 
 				game.restart();
-				Assert.Contains("Happiness [bar 0.00]", game.run("wait 2", "show"));
-				Assert.Equal(Utils.Moods.MISERABLE, _emotions.mood);
+				shown = game.run("wait 2", "show");
+				Assert.Contains("Happiness [bar 0.30]", shown);
+				Assert.Contains("Cleanliness [bar 0.20]", shown);
+				Assert.Equal(Utils.Moods.STINKY, _emotions.mood);
 			}
 		}
 

@@ -102,6 +102,7 @@ namespace Tests {
 				_untilShowEnds();
 				shown = _petwalk(game);
 				Assert.Contains("Music (playing super_theme)", shown);
+				game.run("wait 5");
 				Assert.Equal(ItemType.Incredible, Petwalk.Instance.entrant.outfit.top.itemType);
 				Assert.Equal(0f, Player.find("FlashesLeft").GetComponent<ParticleSystem>().emissionRate);
 			}
@@ -257,6 +258,23 @@ namespace Tests {
 				Assert.DoesNotContain("CurrentType", shown);
 				Assert.Contains("NextType \"Incredible show\"", shown);
 				Assert.DoesNotContain("FirstLoves", shown);
+			}
+		}
+
+		[Fact]
+		public void theNextShowWalksOnWithItsTypeAndTimerWithoutLeavingTheScene() {
+			using (new Servers(4, 2))
+			using (Game game = new Game()) {
+				_player();
+				_petwalk(game);
+				_untilShowEnds();
+				game.run("wait 5");
+				Thread.Sleep(2200);
+				game.run("tap Watch", "wait 6");
+				Assert.Equal(ItemType.Incredible, Petwalk.Instance.entrant.outfit.top.itemType);
+				string shown = game.run("tap Join", "show");
+				Assert.Contains("CurrentType \"Incredible show\"", shown);
+				Assert.Matches("CurrentTime \"Ends in 00:00:0[1-4]\"", shown);
 			}
 		}
 

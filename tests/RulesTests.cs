@@ -1,3 +1,8 @@
+using System;
+using System.IO;
+using System.Runtime.Serialization;
+using System.Text.RegularExpressions;
+using System.Xml;
 using Model;
 using SimpleJSON;
 using UnityEngine;
@@ -28,9 +33,35 @@ namespace Tests {
 			Assert.Equal(face, emotions.expression);
 		}
 
+		/// <summary>
+		/// The emotions as the pets are saved and loaded, with their clock set back by that many hours.
+		/// </summary>
+		private static Emotions _away(Emotions emotions, double hours) {
+			DataContractSerializer serializer = new DataContractSerializer(typeof(Emotions));
+			StringWriter text = new StringWriter();
+			using (XmlWriter writer = XmlWriter.Create(text)) {
+				serializer.WriteObject(writer, emotions);
+			}
+			string then = XmlConvert.ToString(DateTime.Now.AddHours(-hours), XmlDateTimeSerializationMode.RoundtripKind);
+			string saved = Regex.Replace(text.ToString(), "<_timestamp>[^<]*</_timestamp>", "<_timestamp>" + then + "</_timestamp>");
+			using (XmlReader reader = XmlReader.Create(new StringReader(saved))) {
+				return (Emotions)serializer.ReadObject(reader);
+			}
+		}
+
 		[Fact]
 		public void statsDecayWithTimeAwayUpToADayAndStayBetweenZeroAndOne() {
 			Emotions emotions = _emotions(100, 100, 100, 100);
+			emotions.login();
+			Assert.Equal(1f, emotions.happiness, 3);
+
+			emotions = _away(emotions, 12);
+			emotions.login();
+			Assert.Equal(0.6f, emotions.happiness, 3);
+			Assert.Equal(0.75f, emotions.hungriness, 3);
+			Assert.Equal(0.5f, emotions.cleanliness, 3);
+
+			emotions = _away(_emotions(100, 100, 100, 100), 48);
 			emotions.login();
 			Assert.Equal(0.2f, emotions.happiness, 3);
 			Assert.Equal(0.5f, emotions.hungriness, 3);

@@ -28,14 +28,12 @@ namespace Model {
         private float _sleepiness;
         private DateTime _timestamp;
 
-        /// <summary>
-        /// _timestamp starts at its default value, so the first login applies a full day of decay.
-        /// </summary>
         public Emotions() {
             _happiness = HAPPINESS_DEFAULT;
             _hungriness = HUNGRINESS_DEFAULT;
             _cleanliness = CLEANLINESS_DEFAULT;
             _sleepiness = SLEEPINESS_DEFAULT;
+            _timestamp = DateTime.Now;
         }
 
         // Change in Emotions

@@ -237,7 +237,7 @@ namespace Server {
 
 		/// <summary>
 		/// The next entrant of the running show this avatar has not been given yet; 404 when none is left, and the
-		/// avatar starts over on its next call.
+		/// avatar starts over on its next call. 404 once when the avatar was last given entrants of another show.
 		/// </summary>
 		public Reply entrant(string avatarId) {
 			lock (_lock) {
@@ -253,8 +253,12 @@ namespace Server {
 				}
 				KeyValuePair<string, HashSet<string>> seen;
 				if (!_seen.TryGetValue(avatarId, out seen) || seen.Key != show.showId) {
+					bool otherShow = _seen.ContainsKey(avatarId);
 					seen = new KeyValuePair<string, HashSet<string>>(show.showId, new HashSet<string>());
 					_seen[avatarId] = seen;
+					if (otherShow) {
+						return Reply.error(404, "the show has changed");
+					}
 				}
 				EntrantRecord next = show.entrants.FirstOrDefault(e => !seen.Value.Contains(e.entrantId));
 				if (next == null) {
