@@ -234,7 +234,7 @@ public class GuitarGameplay : MonoBehaviour
 			}
 		}
 		// Falls back to every purchased move regardless of level; may still return an empty list.
-		if (list.Count == 0)
+		if (list.Count == 0 && this._shop != null)
 		{
 			foreach (Model.Shops.ShopItem shopItem2 in this._shop.items)
 			{

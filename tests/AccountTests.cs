@@ -91,6 +91,7 @@ namespace Tests {
 				Assert.Contains(User.REGISTER_FIRST_PLAY, _join(game));
 				game.run("tap Shuffle");
 				List<string> avatar = new List<string> { _text("Name1"), _text("Name2"), _text("Name3") };
+				Assert.NotNull(Player.find("PasswordPanel"));
 				game.run("tap Next", "type Username abcd");
 				Assert.False(_can("Next"));
 				game.run("type Username kid12345", "tap Next", "type Password secret1");
@@ -122,8 +123,9 @@ namespace Tests {
 				Assert.False(_can("Next"));
 				game.run("type Password pass1", "tap Back");
 				Assert.Equal("kid12345", _field("Username"));
+				Assert.Equal("pass1", _field("Password"));
 				game.run("tap Next");
-				Assert.Equal("", _field("Password"));
+				Assert.Equal("pass1", _field("Password"));
 				game.run("type Password pass1", "tap Next", "type Confirm pass1", "tap Next");
 				foreach ((string email, bool ok) in new[] { ("bad@", false), ("mum@example", false), ("mum@example.com", true), ("", true) }) {
 					game.run("type Email " + email);
@@ -169,10 +171,13 @@ namespace Tests {
 			using (new Servers())
 			using (Game game = new Game()) {
 				_account("catlover", "Cat");
+				User.Instance.tempUsername = "catlover";
 				game.run("tap Login", "type Username catlover", "tap Next", "type Password wrong1");
 				Assert.Contains("Could not log in, please try again", game.run("tap Next", "show"));
 				Assert.Equal("", _field("Password"));
-				game.run("tap OK", "type Password secret1", "tap Next");
+				game.run("tap OK", "type Password secret1");
+				Assert.Null(Player.find("Back"));
+				game.run("tap Next");
 
 				Assert.Equal("PetSelect", Application.loadedLevelName);
 				Assert.Equal("Cat", _text("Name"));

@@ -127,7 +127,11 @@ namespace Tests {
 		[Fact]
 		public void aMovePlaysEveryFourSecondsOkKeepsItAndCancelStopsIt() {
 			using (Game game = _pcc()) {
+				GameObject effect = new GameObject("wave");
+				effect.transform.SetParent(Player.find("Pet/Effects").transform);
+				effect.SetActive(false);
 				Assert.Contains("Pet (wave)", game.run("tap Moves", "tap Wave", "wait 0.3", "show"));
+				Assert.True(effect.activeSelf);
 				Assert.DoesNotContain("(wave)", game.run("wait 2.2", "show"));
 				Assert.Contains("Pet (wave)", game.run("wait 1.8", "show"));
 
@@ -137,6 +141,7 @@ namespace Tests {
 				Assert.Equal(2400, User.Instance.kipps);
 
 				game.run("tap Moves", "tap Clap", "tap Cancel", "wait 4.5");
+				Assert.False(effect.activeSelf);
 				Assert.Null(User.Instance.pet.pose);
 				Assert.DoesNotContain("(clap)", game.run("show"));
 				Assert.Equal(0, StoreInventory.GetItemBalance("clap"));

@@ -202,6 +202,8 @@ namespace Tests {
 				Assert.DoesNotContain("CurrentType", shown);
 				Assert.Contains("NextType \"Incredible show\"", shown);
 
+				User.Instance.lastShowId = "gone";
+				Assert.Contains("Music (playing petwalk_theme)", _petwalk(game));
 				User.Instance.lastShowId = show.showId;
 				_petwalk(game);
 				game.run("tap GetChanged", "wait 0.5");
@@ -243,6 +245,7 @@ namespace Tests {
 				string shown = _petwalk(game);
 				Assert.NotEqual(show.showId, Petwalk.Instance.show.showId);
 				Assert.Contains("First \"Princess Twinkle Bunny\"", shown);
+				Assert.Contains("Music (playing super_theme)", game.run("tap Continue", "wait 0.5", "show"));
 			}
 		}
 

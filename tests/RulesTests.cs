@@ -26,7 +26,9 @@ namespace Tests {
 		[InlineData(95, 50, 50, 80, Moods.EXCITED, Expression.Excited)]
 		[InlineData(80, 50, 50, 95, Moods.ENERGETIC, Expression.Excited)]
 		[InlineData(50, 50, 50, 10, Moods.SLEEPY, Expression.Neutral)]
+		[InlineData(10, 50, 50, 10, Moods.SAD, Expression.Sad)]
 		[InlineData(50, 50, 50, 50, Moods.CONTENT, Expression.Happy)]
+		[InlineData(80, 50, 50, 50, Moods.HAPPY, Expression.Happy)]
 		public void moodsAreCheckedInOrderAndGiveTheFace(int happiness, int hungriness, int cleanliness, int sleepiness, string mood, Expression face) {
 			Emotions emotions = _emotions(happiness, hungriness, cleanliness, sleepiness);
 			Assert.Equal(mood, emotions.mood);

@@ -133,7 +133,7 @@ namespace Model {
                 if (_hungriness < 0.20f) {
                     return Utils.Moods.STARVING;
                 }
-                if (_happiness < HUNGRINESS_DEFAULT) {
+                if (_happiness < HUNGRINESS_DEFAULT && _sleepiness >= HUNGRINESS_DEFAULT) {
                     return Utils.Moods.BORED;
                 }
                 if (_happiness >= 0.9f && _sleepiness >= 0.7f) {
@@ -148,7 +148,7 @@ namespace Model {
                 if (_sleepiness < HUNGRINESS_DEFAULT) {
                     return Utils.Moods.SLEEPY;
                 }
-                if (_happiness >= 0.25 && _hungriness >= HUNGRINESS_DEFAULT && _sleepiness >= HUNGRINESS_DEFAULT && _cleanliness >= HUNGRINESS_DEFAULT) {
+                if (_happiness >= 0.25 && _happiness < 0.6f && _hungriness >= HUNGRINESS_DEFAULT && _sleepiness >= HUNGRINESS_DEFAULT && _cleanliness >= HUNGRINESS_DEFAULT) {
                     return Utils.Moods.CONTENT;
                 }
                 if (_happiness >= 0.6f) {

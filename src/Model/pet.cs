@@ -294,8 +294,7 @@ namespace Model
 			}
 
 			string key = pose.name;
-			// _poseSpeeds is only created by storePose, so this throws if no pose was ever stored.
-			if (!_poseSpeeds.ContainsKey(key))
+			if (_poseSpeeds == null || !_poseSpeeds.ContainsKey(key))
 			{
 				return DEFAULT_SPEED;
 			}
@@ -310,8 +309,7 @@ namespace Model
 				return;
 			}
 
-			// Same as speedForPose: needs storePose to have run at least once.
-			if (!_poseSpeeds.ContainsKey(_pose.name))
+			if (_poseSpeeds == null || !_poseSpeeds.ContainsKey(_pose.name))
 			{
 				return;
 			}

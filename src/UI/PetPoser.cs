@@ -14,6 +14,7 @@ namespace UI {
 
         private Animator _animator;
         private Coroutine _playRoutine;
+        private Transform _poseEffect;
 
         private IEnumerator Start() {
             Network.API.Instance.up();
@@ -32,6 +33,9 @@ namespace UI {
                         StopCoroutine(_playRoutine);
                         _playRoutine = null;
                     }
+                    if (_poseEffect != null) {
+                        _poseEffect.gameObject.SetActive(false);
+                    }
                     if (pet.pose != null) {
                         _playRoutine = StartCoroutine(_play());
                     }
@@ -44,14 +48,14 @@ namespace UI {
         private IEnumerator _play() {
             while (true) {
                 Model.Pose pose = Model.User.Instance.pet.pose;
-                Transform poseEffect = null;
+                _poseEffect = null;
 
                 if (_animator != null && pose != null) {
                     // The effect child must be named the same as the animator trigger. A missing
                     // child just means no effect.
-                    poseEffect = effects.transform.FindChild(pose.animation);
-                    if (poseEffect != null) {
-                        poseEffect.gameObject.SetActive(true);
+                    _poseEffect = effects.transform.FindChild(pose.animation);
+                    if (_poseEffect != null) {
+                        _poseEffect.gameObject.SetActive(true);
                     }
 
                     _animator.SetTrigger(pose.animation);
@@ -60,8 +64,8 @@ namespace UI {
                 // Retriggers every 4 seconds and hides this round's effect before the next round.
                 yield return new WaitForSeconds(POSE_TRIGGER_INTERVAL);
 
-                if (poseEffect != null) {
-                    poseEffect.gameObject.SetActive(false);
+                if (_poseEffect != null) {
+                    _poseEffect.gameObject.SetActive(false);
                 }
             }
 

@@ -278,6 +278,7 @@ namespace UI.DanceHero {
 		/// </summary>
 		public void select(int trackId) {
 			_stopAll();
+			_previewing = -1;
 			_selected = trackId;
 			DanceHeroUI ui = uI.GetComponent("DanceHeroUI") as DanceHeroUI;
 			ui.showGetReady();

@@ -95,7 +95,7 @@ namespace UI.Join {
 				for (int i = 0; i < _panels.Length; i++) {
 					// On the name, username and password steps the password panel stays active;
 					// from confirm on, only the current panel is shown.
-					if (_current >= i && _current < (int)Panel.confirm) {
+					if (_current < (int)Panel.confirm) {
 						// keep password panel active
 						_panels[(int)Panel.password].SetActive(true);
 

@@ -172,7 +172,7 @@ namespace UI.Login {
 		public void hideMessage() {
 			message.SetActive(false);
 
-			backButton.SetActive(true);
+			backButton.SetActive(Model.User.Instance.tempUsername == null);
 			nextButton.SetActive(true);
 
 			// put focus back in the password box

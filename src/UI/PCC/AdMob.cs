@@ -37,8 +37,9 @@ namespace UI.PCC {
 		}
 
 		private void _loadAd() {
-			// Replaces the previous ad object without destroying it; only the last one is
-			// destroyed in OnDestroy.
+			if (_adView != null) {
+				_adView.Destroy();
+			}
 			_adView = new InterstitialAd(PCC_INTERSTITIAL_AD_UNIT_ID);
 
 			AdRequest request = new AdRequest.Builder().Build();

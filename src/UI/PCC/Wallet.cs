@@ -39,7 +39,7 @@ namespace UI.PCC {
                     text.text = string.Format("{0:n0}", kipps);
 
                     // No sound plays on the first display, because lastKipps is still -1 then.
-                    if (lastKipps > 0) {
+                    if (lastKipps >= 0) {
                         source.Play();
                     }
 

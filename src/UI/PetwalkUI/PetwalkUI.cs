@@ -272,11 +272,12 @@ namespace UI.PetwalkUI
 				_paused = false;
 
 				StopAllCoroutines();
-				StartCoroutine(loadPets());	
+				_startShow();
 			}
 			else
 			{
 				// Show the next show.
+				_startShow();
 				showShowSelect();
 			}
 		}

@@ -206,6 +206,7 @@ namespace UI.PetwalkUI
 			// Network failure or successfully entered petwalk?
 			if (!API.Instance.success)
 			{
+				posePet.SetActive(true);
 				ui.hideLoading();
 				ui.showError();
 				yield break;
