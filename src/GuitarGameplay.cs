@@ -136,7 +136,7 @@ public class GuitarGameplay : MonoBehaviour
 	{
 		get
 		{
-			return !(this._player == null) && this._player.IsPlaying();
+			return this._player != null && this._player.IsPlaying();
 		}
 	}
 
@@ -146,7 +146,7 @@ public class GuitarGameplay : MonoBehaviour
 	/// </summary>
 	public bool pressed(int stringIndex)
 	{
-		bool flag = false;
+		bool caught = false;
 		for (int i = 0; i < this._notes.Count; i++)
 		{
 			if (this._isNoteHit(i, stringIndex))
@@ -159,16 +159,16 @@ public class GuitarGameplay : MonoBehaviour
 				{
 					this._maxStreak = this._streak;
 				}
-				flag = true;
+				caught = true;
 			}
 		}
-		if (!flag)
+		if (!caught)
 		{
 			this._streak = 0;
 			this._missStreak++;
 			this._notesMissed++;
 		}
-		return flag;
+		return caught;
 	}
 
 	public int difficulty
@@ -182,8 +182,8 @@ public class GuitarGameplay : MonoBehaviour
 			}
 			// Song progress split into four bands: beat 90 of 120 gives 0.75 * 4 = 3. Only the
 			// final beat reaches 4.
-			float num = this._player.GetCurrentBeat(false) / this._player.Song.GetLengthInBeats();
-			return (int)(num * 4f);
+			float progress = this._player.GetCurrentBeat(false) / this._player.Song.GetLengthInBeats();
+			return (int)(progress * GuitarGameplay.DIFFICULTY_LEVELS);
 		}
 	}
 
@@ -236,12 +236,12 @@ public class GuitarGameplay : MonoBehaviour
 		// Falls back to every purchased move regardless of level; may still return an empty list.
 		if (list.Count == 0 && this._shop != null)
 		{
-			foreach (Model.Shops.ShopItem shopItem2 in this._shop.items)
+			foreach (Model.Shops.ShopItem shopItem in this._shop.items)
 			{
-				MovesItem movesItem2 = (MovesItem)shopItem2;
-				if (shopItem2.hasPurchased)
+				MovesItem movesItem = (MovesItem)shopItem;
+				if (shopItem.hasPurchased)
 				{
-					list.Add(new Pose(movesItem2));
+					list.Add(new Pose(movesItem));
 				}
 			}
 		}
@@ -256,20 +256,20 @@ public class GuitarGameplay : MonoBehaviour
 	{
 		get
 		{
-			int num = 0;
+			int maxLevel = 0;
 			if (this._shop != null)
 			{
 				foreach (Model.Shops.ShopItem shopItem in this._shop.items)
 				{
 					MovesItem movesItem = (MovesItem)shopItem;
-					if (movesItem.level > num)
+					if (movesItem.level > maxLevel)
 					{
-						num = movesItem.level;
+						maxLevel = movesItem.level;
 					}
 				}
 			}
 			// Highest move level plus one; 1 when there is no shop or no items.
-			return num + 1;
+			return maxLevel + 1;
 		}
 	}
 
@@ -281,17 +281,17 @@ public class GuitarGameplay : MonoBehaviour
 			Debug.LogError("No poses available");
 			return null;
 		}
-		int num = 0;
+		int danceGameDifficulty = 0;
 		// Stores the position of the song's BPM in TrackSelect.BPMS plus one, or 0 if none
 		// matches; a later match overrides an earlier one.
 		for (int i = 0; i < TrackSelect.BPMS.Length; i++)
 		{
 			if (this._player.Song.BeatsPerMinute == TrackSelect.BPMS[i])
 			{
-				num = i + 1;
+				danceGameDifficulty = i + 1;
 			}
 		}
-		Singleton<User>.Instance.danceGameDifficulty = num;
+		Singleton<User>.Instance.danceGameDifficulty = danceGameDifficulty;
 		int index = Random.Range(0, list.Count);
 		return list[index];
 	}
@@ -316,12 +316,12 @@ public class GuitarGameplay : MonoBehaviour
 		this._notes.Clear();
 		for (int i = 0; i < this._player.Song.Notes.Count; i++)
 		{
-			GameObject gameObject = this._instantiateNoteFromPrefab(this._player.Song.Notes[i].StringIndex);
+			GameObject note = this._instantiateNoteFromPrefab(this._player.Song.Notes[i].StringIndex);
 			// A note counts as live only while its renderer is enabled; saving or killing disables
 			// it so it is scored once.
-			gameObject.GetComponent<Renderer>().enabled = false;
-			gameObject.SetActive(false);
-			this._notes.Add(gameObject);
+			note.GetComponent<Renderer>().enabled = false;
+			note.SetActive(false);
+			this._notes.Add(note);
 		}
 	}
 
@@ -356,7 +356,7 @@ public class GuitarGameplay : MonoBehaviour
 		{
 			// The lower edge rises 0.4 per band: -4.4 at band 0, -3.2 at band 3. The zone up to
 			// -2.42 shrinks from 1.98 to 0.78 units, and misses register sooner.
-			this._hitZoneEnd = GuitarGameplay.HIT_ZONE_END + (float)this.difficulty * GuitarGameplay.HIT_ZONE_INCREMENTS;
+			this._hitZoneEnd = GuitarGameplay.HIT_ZONE_END + this.difficulty * GuitarGameplay.HIT_ZONE_INCREMENTS;
 			this._lastDifficulty = difficulty;
 		}
 	}
@@ -365,17 +365,17 @@ public class GuitarGameplay : MonoBehaviour
 	{
 		if (index < this._notes.Count)
 		{
-			GameObject gameObject = this._notes[index];
-			gameObject.GetComponent<Renderer>().enabled = false;
-			gameObject.GetComponent<Animator>().SetTrigger("save");
-			gameObject.GetComponentInChildren<ParticleSystem>().Play();
+			GameObject note = this._notes[index];
+			note.GetComponent<Renderer>().enabled = false;
+			note.GetComponent<Animator>().SetTrigger("save");
+			note.GetComponentInChildren<ParticleSystem>().Play();
 			int stringIndex = this._player.Song.Notes[index].StringIndex;
 			// Strings with no matching leech score but play no sound.
 			if (stringIndex < this.leeches.Length)
 			{
-				AudioSource component = this.leeches[stringIndex].GetComponent<AudioSource>();
-				component.clip = Resources.Load<AudioClip>("Audio/dg_note_catch");
-				component.Play();
+				AudioSource audioSource = this.leeches[stringIndex].GetComponent<AudioSource>();
+				audioSource.clip = Resources.Load<AudioClip>("Audio/dg_note_catch");
+				audioSource.Play();
 			}
 		}
 	}
@@ -391,9 +391,9 @@ public class GuitarGameplay : MonoBehaviour
 		if (stringIndex < this.leeches.Length)
 		{
 			this.leeches[stringIndex].GetComponent<Animator>().SetTrigger("swallow");
-			AudioSource component = this.leeches[stringIndex].GetComponent<AudioSource>();
-			component.clip = Resources.Load<AudioClip>("Audio/dg_note_miss");
-			component.Play();
+			AudioSource audioSource = this.leeches[stringIndex].GetComponent<AudioSource>();
+			audioSource.clip = Resources.Load<AudioClip>("Audio/dg_note_miss");
+			audioSource.Play();
 		}
 	}
 
@@ -432,9 +432,9 @@ public class GuitarGameplay : MonoBehaviour
 			}
 			// Six beats span the neck length: a note at beat 10 sits at y = 0 at beat 9.5, and at
 			// 3.61 at beat 6.5.
-			float num = (note.Time - this._player.GetCurrentBeat(false) - 0.5f) / 6f;
+			float neckFraction = (note.Time - this._player.GetCurrentBeat(false) - 0.5f) / 6f;
 			Vector3 position = this._notes[index].transform.position;
-			position.y = num * 7.2200003f;
+			position.y = neckFraction * GuitarGameplay.GUITAR_NECK_LENGTH;
 			this._notes[index].transform.position = position;
 		}
 	}
@@ -459,14 +459,14 @@ public class GuitarGameplay : MonoBehaviour
 
 	private Vector3 _getStartPosition(int stringIndex)
 	{
-		return new Vector3(this.leeches[stringIndex].transform.position.x, 4.8f, 5.25f);
+		return new Vector3(this.leeches[stringIndex].transform.position.x, GuitarGameplay.GUITAR_NECK_TOP, GuitarGameplay.NOTE_Z);
 	}
 
 	private GameObject _instantiateNoteFromPrefab(int stringIndex)
 	{
-		GameObject gameObject = Object.Instantiate(this.notePrefab, this._getStartPosition(stringIndex), Quaternion.identity) as GameObject;
-		gameObject.GetComponent<Renderer>().material.color = this._colors[stringIndex];
-		return gameObject;
+		GameObject note = Object.Instantiate(this.notePrefab, this._getStartPosition(stringIndex), Quaternion.identity) as GameObject;
+		note.GetComponent<Renderer>().material.color = this._colors[stringIndex];
+		return note;
 	}
 
 	public void OnSongFinished()
