@@ -148,7 +148,7 @@ namespace Model {
                 if (_sleepiness < HUNGRINESS_DEFAULT) {
                     return Utils.Moods.SLEEPY;
                 }
-                if (_happiness >= 0.25 && _happiness < 0.6f && _hungriness >= HUNGRINESS_DEFAULT && _sleepiness >= HUNGRINESS_DEFAULT && _cleanliness >= HUNGRINESS_DEFAULT) {
+                if (_happiness >= HUNGRINESS_DEFAULT && _happiness < 0.6f && _hungriness >= HUNGRINESS_DEFAULT && _sleepiness >= HUNGRINESS_DEFAULT && _cleanliness >= HUNGRINESS_DEFAULT) {
                     return Utils.Moods.CONTENT;
                 }
                 if (_happiness >= 0.6f) {
@@ -163,17 +163,17 @@ namespace Model {
         /// </summary>
         public Expression expression {
             get {
-                var _mood = mood;
-                if (_mood == Utils.Moods.CONTENT || _mood == Utils.Moods.HAPPY) {
+                var currentMood = mood;
+                if (currentMood == Utils.Moods.CONTENT || currentMood == Utils.Moods.HAPPY) {
                     return Expression.Happy;
                 }
-                else if (_mood == Utils.Moods.ENERGETIC || _mood == Utils.Moods.EXCITED) {
+                else if (currentMood == Utils.Moods.ENERGETIC || currentMood == Utils.Moods.EXCITED) {
                     return Expression.Excited;
                 }
-                else if (_mood == Utils.Moods.BORED || _mood == Utils.Moods.SLEEPY) {
+                else if (currentMood == Utils.Moods.BORED || currentMood == Utils.Moods.SLEEPY) {
                     return Expression.Neutral;
                 }
-                else if (_mood == Utils.Moods.ASLEEP) {
+                else if (currentMood == Utils.Moods.ASLEEP) {
                     return Expression.Asleep;
                 } else {
                     return Expression.Sad;

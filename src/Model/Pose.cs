@@ -59,14 +59,13 @@ namespace Model
 		
 		public JSONNode toJson()
 		{
-			var posJson = new JSONClass();
+			var poseJson = new JSONClass();
 			
-			posJson.Add("itemId", _itemId);
-			posJson.Add("name", _name);
+			poseJson.Add("itemId", _itemId);
+			poseJson.Add("name", _name);
 			// Written as a percent so it round-trips through the constructor above.
-			posJson.Add("speed", new JSONData(speedPercent));
+			poseJson.Add("speed", new JSONData(speedPercent));
 			
-			JSONNode poseJson = posJson;				
 			return poseJson;
 		}	
 	}
