@@ -64,7 +64,7 @@ namespace IAP {
         {
             if (_googleAnalytics != null)
             {
-                _googleAnalytics.LogEvent("Wallet", "Open", string.Empty, (long)Singleton<Model.User>.Instance.kipps);
+                _googleAnalytics.LogEvent("Wallet", "Open", string.Empty, Singleton<Model.User>.Instance.kipps);
             }
             iap.SetActive(true);
             purchase.SetActive(true);
@@ -114,7 +114,7 @@ namespace IAP {
                 {
                     if (_googleAnalytics != null)
                     {
-                        _googleAnalytics.LogEvent("Wallet", "Send", string.Empty, (long)_kippsToSend);
+                        _googleAnalytics.LogEvent("Wallet", "Send", string.Empty, _kippsToSend);
                     }
                     // The local balance is reduced only after the server confirms the send.
                     StoreInventory.TakeItem(StoreInfo.Currencies[0].ItemId, _kippsToSend);

@@ -251,8 +251,8 @@ namespace UI.DanceHero {
 			get {
 				Vector3 position = new Vector3();
 				if (_selected >= 0 && _selected < SPEEDS.Length) {
-					position.x = (float)LIGHT_POSITIONS[_selected].x;
-					position.y = (float)LIGHT_POSITIONS[_selected].y;
+					position.x = LIGHT_POSITIONS[_selected].x;
+					position.y = LIGHT_POSITIONS[_selected].y;
 					// Z is set only for a valid selection; otherwise the position stays at zero.
 					position.z = LIGHT_Z;
 				}

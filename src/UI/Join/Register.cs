@@ -236,7 +236,7 @@ namespace UI.Join {
 			yield return StartCoroutine(Network.API.Instance.checkUsername(_username));
 			if (Network.API.Instance.success) {
 				// username check out great, move on
-				Debug.Log("" + "Username " + _username + " is available");
+				Debug.Log("Username " + _username + " is available");
 				_current++;
 			} else {
 				// couldn't check the username, display to user

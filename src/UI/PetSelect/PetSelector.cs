@@ -64,22 +64,22 @@ namespace UI.PetSelect {
             if (!Model.User.Instance.hasPets()) {
                 scene = "FirstPlay";
             }
-            SceneLoader s = gameObject.GetComponent("SceneLoader") as SceneLoader;
-            s.LoadScene(scene);
+            SceneLoader sceneLoader = gameObject.GetComponent("SceneLoader") as SceneLoader;
+            sceneLoader.LoadScene(scene);
         }
 
         public void select() {
-            SceneLoader s = gameObject.GetComponent("SceneLoader") as SceneLoader;
+            SceneLoader sceneLoader = gameObject.GetComponent("SceneLoader") as SceneLoader;
             // An unowned pet is kept only as tempSelected and goes through naming. An owned pet
             // becomes selected right away.
             if (!Model.User.Instance.hasPet(current)) {
                 Model.User.Instance.tempSelected = _currentIndex;
 
-                s.LoadScene("PetName");
+                sceneLoader.LoadScene("PetName");
             } else {
                 Model.User.Instance.selected = _currentIndex;
 
-                s.LoadScene("PCC");
+                sceneLoader.LoadScene("PCC");
             }
         }
 

@@ -46,7 +46,7 @@ namespace UI.PetwalkUI
 
 			foreach (PetHistoryShow show in history.shows)
 			{
-				GameObject row = Instantiate(recordPrefab) as GameObject;
+				GameObject row = Instantiate(recordPrefab);
 				row.transform.SetParent(records.transform, false);
 				HistoryRecord record = row.GetComponent("HistoryRecord") as HistoryRecord;
 				record.show = show;

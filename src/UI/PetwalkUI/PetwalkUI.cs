@@ -513,7 +513,7 @@ namespace UI.PetwalkUI
 					flashesRight.emissionRate = flashes;
 				}
 				
-				yield return new WaitForSeconds(0.5f);
+				yield return new WaitForSeconds(PETWALK_UPDATE_INTERVAL);
 			}
 		}
 		

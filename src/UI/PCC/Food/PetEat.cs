@@ -23,13 +23,13 @@ namespace UI.PCC.Food {
 				food.GetComponent<SpriteRenderer>().sprite = null;
 
 				// reset the drag
-				Food foodItem = food.GetComponent("Food") as Food;
+				Food foodView = food.GetComponent("Food") as Food;
 				// The drag is reset before eating so the dragged sprite does not keep following
 				// the pointer.
-				foodItem.resetDrag();
+				foodView.resetDrag();
 
 				// eat it
-				foodItem.eat();
+				foodView.eat();
 
 				// close the shop box
 				ShopPanels shopPanels = uI.GetComponent("ShopPanels") as ShopPanels;

@@ -71,9 +71,9 @@ namespace UI.PCC.Looks {
 				}
 
 				// Masks
-				var look = transform.parent.FindChild("Head Mask");
-				if (look != null) {
-					var headMask = look.gameObject.GetComponent("SpriteMask") as SpriteMask;
+				var maskTransform = transform.parent.FindChild("Head Mask");
+				if (maskTransform != null) {
+					var headMask = maskTransform.gameObject.GetComponent("SpriteMask") as SpriteMask;
 					var masked = false;
 					if (_item != null && _item.type == "hat" && _item.itemType == ItemType.Incredible) {
 						var activePet = Singleton<User>.Instance.pet;

@@ -27,7 +27,7 @@ namespace UI.PCC.Shop {
 			}
 
 			foreach (ShopItem item in Shops.Instance.itemsForShop(shop, itemType)) {
-				GameObject view = (GameObject)Instantiate(itemPrefab);
+				GameObject view = Instantiate(itemPrefab);
 				view.transform.SetParent(grid, false);
 				ShopItemView itemView = view.GetComponent("ShopItemView") as ShopItemView;
 				itemView.shop = this;
