@@ -245,17 +245,17 @@ namespace UnityEngine {
 	/// <summary>Nothing is drawn: isPlaying from Play() until Stop(), or for duration seconds when it does not loop.</summary>
 	public class ParticleSystem : Component {
 		private bool _playing;
-		private float _started;
+		private float _startTime;
 
 		public float emissionRate = 10f;
 		public bool loop = true;
 		public float duration = 5f;
 
-		public bool isPlaying => _playing && (loop || Time.time - _started < duration);
+		public bool isPlaying => _playing && (loop || Time.time - _startTime < duration);
 
 		public void Play() {
 			_playing = true;
-			_started = Time.time;
+			_startTime = Time.time;
 		}
 
 		public void Stop() {

@@ -21,9 +21,9 @@ namespace UnityEngine {
 		public static implicit operator bool(Object o) => alive(o);
 
 		public static bool operator ==(Object a, Object b) {
-			bool la = alive(a), lb = alive(b);
-			if (!la || !lb) {
-				return !la && !lb;
+			bool aAlive = alive(a), bAlive = alive(b);
+			if (!aAlive || !bAlive) {
+				return !aAlive && !bAlive;
 			}
 			return ReferenceEquals(a, b);
 		}
@@ -160,9 +160,9 @@ namespace UnityEngine {
 			if (_activeSelf == value) {
 				return;
 			}
-			bool was = activeInHierarchy;
+			bool wasActive = activeInHierarchy;
 			_activeSelf = value;
-			if (was != activeInHierarchy) {
+			if (wasActive != activeInHierarchy) {
 				Engine.refreshTree(this);
 			}
 		}
@@ -276,10 +276,10 @@ namespace UnityEngine {
 			return c;
 		}
 
-		internal void replaceTransform(Transform old, Transform now) {
-			now._gameObject = this;
-			_components[_components.IndexOf(old)] = now;
-			_transform = now;
+		internal void replaceTransform(Transform old, Transform replacement) {
+			replacement._gameObject = this;
+			_components[_components.IndexOf(old)] = replacement;
+			_transform = replacement;
 		}
 
 		/// <summary>An active object by name, or by a path "a/b" from a root object.</summary>

@@ -128,19 +128,19 @@ namespace UnityEngine {
 			_localRotation = other._localRotation;
 		}
 
-		internal void replaceWith(Transform now) {
-			now.copyFrom(this);
-			now._parent = _parent;
-			now._children = _children;
+		internal void replaceWith(Transform replacement) {
+			replacement.copyFrom(this);
+			replacement._parent = _parent;
+			replacement._children = _children;
 			if (!(_parent is null)) {
-				_parent._children[_parent._children.IndexOf(this)] = now;
+				_parent._children[_parent._children.IndexOf(this)] = replacement;
 			}
 			foreach (Transform child in _children) {
-				child._parent = now;
+				child._parent = replacement;
 			}
 			_children = new List<Transform>();
 			_parent = null;
-			_gameObject.replaceTransform(this, now);
+			_gameObject.replaceTransform(this, replacement);
 			_dead = true;
 		}
 	}
