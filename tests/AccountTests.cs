@@ -30,7 +30,7 @@ namespace Tests {
 
 		private static void _logIn(string username) {
 			Game.play(runner => API.Instance.login("device", username, "secret1"));
-			Game.play(runner => User.Instance.login(username, (string)API.Instance.response["avatarId"], (string)API.Instance.response["token"]));
+			Game.play(runner => User.Instance.login(username, API.Instance.response["avatarId"], API.Instance.response["token"]));
 		}
 
 		private static void _load(string scene) {

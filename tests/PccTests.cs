@@ -27,10 +27,10 @@ namespace Tests {
 		}
 
 		private static void _login(string username) {
-			List<string> name = new List<string> { "Red", "Happy", "Fox" };
-			Game.play(runner => API.Instance.register("device", username, "secret1", "", "bear", name, new List<string> { "Little", "Fluffy", "Bear" }));
+			List<string> avatarName = new List<string> { "Red", "Happy", "Fox" };
+			Game.play(runner => API.Instance.register("device", username, "secret1", "", "bear", avatarName, new List<string> { "Little", "Fluffy", "Bear" }));
 			Game.play(runner => API.Instance.login("device", username, "secret1"));
-			Game.play(runner => User.Instance.login(username, (string)API.Instance.response["avatarId"], (string)API.Instance.response["token"]));
+			Game.play(runner => User.Instance.login(username, API.Instance.response["avatarId"], API.Instance.response["token"]));
 		}
 
 		private static Emotions _emotions {

@@ -177,9 +177,9 @@ namespace Host {
 			return bar;
 		}
 
-		private static GameObject _cell(string name, System.Type view) {
+		private static GameObject _cell(string name, System.Type viewType) {
 			GameObject cell = Ui.text(name, null);
-			cell.AddComponent(view);
+			cell.AddComponent(viewType);
 			cell.AddComponent<CellName>();
 			return cell;
 		}
